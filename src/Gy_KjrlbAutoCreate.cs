@@ -59,7 +59,6 @@ namespace ZENLEREX.Client.Gy
 			// 
 			// OkButton
 			// 
-			this.OkButton.Visible = false;
 			this.OkButton.Click += new System.EventHandler(this.OkButton_Click);
 			// 
 			// Gy_KjrlbAutoCreate
@@ -129,6 +128,28 @@ namespace ZENLEREX.Client.Gy
                 MessageWindow.Show(myOutDataSet.Tables["Exception"].Rows[0]["Message"].ToString().Trim(), StaticVariable.MessageBoxTitle, MessageBoxButtons.OK, MessageBoxIcon.Error);
                 return false;
             }
+        }
+        /// <summary>
+        /// Generates the typed year's periods for CompanyID and KjrlType once JuageKjrlbRepeat
+        /// allows it; on success the dialog closes with MyDialogResult OK, else it stays open.
+        /// </summary>
+        private void OkButton_Click(object sender, EventArgs e)
+        {
+            DataTable myQueryCondition = GetQueryCondition();
+            myQueryCondition.Rows.Add("CompanyID", CompanyID);
+            myQueryCondition.Rows.Add("KjrlType", KjrlType);
+            if (!JuageKjrlbRepeat(myQueryCondition))
+                return;
+            DataSet myInDataSet = new AccessDataSet().CreatInDataSet("Gy_KjrlbAutoCreate_Create");
+            myInDataSet.Tables.Add(myQueryCondition);
+            DataSet myOutDataSet = null;
+            if (StaticVariable.sZENLEREXWebService.Execute(myInDataSet, ref myOutDataSet))
+            {
+                MyDialogResult = DialogResult.OK.ToString();
+                Close();
+            }
+            else
+                MessageWindow.Show(myOutDataSet.Tables["Exception"].Rows[0]["Message"].ToString().Trim(), StaticVariable.MessageBoxTitle, MessageBoxButtons.OK, MessageBoxIcon.Error);
         }
 	}
 }
