@@ -4,6 +4,7 @@ using System.Data;
 using System.Drawing;
 using System.Drawing.Printing;
 using System.IO;
+using System.Linq;
 using System.Windows.Forms;
 using ZENLEREX.Win.Common;
 using ZENLEREX.Win.UserControl;
@@ -116,20 +117,31 @@ namespace ZENLEREX.Win.Frm
         }
 
         /// <summary>
-        /// Prints the grid's header and data rows in columns of equal width, the header again on
-        /// each page.
+        /// Prints the grid's header and data rows, each column as wide as its widest text, the
+        /// header again on each page.
         /// </summary>
         private void PrintDocument_PrintPage(object sender, PrintPageEventArgs e)
         {
             float fLineHeight = Font.GetHeight(e.Graphics) + 4;
-            float fColumnWidth = e.MarginBounds.Width / (float)PrintGrid.Columns.Count;
+            float[] fLefts = new float[PrintGrid.Columns.Count + 1];
+            fLefts[0] = e.MarginBounds.Left;
+            for (int col = 0; col < PrintGrid.Columns.Count; col++)
+                fLefts[col + 1] = fLefts[col] + 10 + Enumerable.Range(-1, PrintGrid.AvailabilityDataRows + 1).Max(r => e.Graphics.MeasureString(PrintText(r, col), Font).Width);
             float y = e.MarginBounds.Top;
             int row = PrintRow - 1;
             for (; row < PrintGrid.AvailabilityDataRows && (row < PrintRow || y + fLineHeight <= e.MarginBounds.Bottom); row++, y += fLineHeight)
                 for (int col = 0; col < PrintGrid.Columns.Count; col++)
-                    e.Graphics.DrawString(row < PrintRow ? PrintGrid.Columns[col].HeaderText : Convert.ToString(PrintGrid[row + PrintGrid.Rows.Fixed, PrintGrid.Columns[col].Name]), Font, Brushes.Black, e.MarginBounds.Left + col * fColumnWidth, y);
+                    e.Graphics.DrawString(PrintText(row < PrintRow ? -1 : row, col), Font, Brushes.Black, fLefts[col], y);
             PrintRow = row;
             e.HasMorePages = PrintRow < PrintGrid.AvailabilityDataRows;
+        }
+
+        /// <summary>
+        /// The text of a cell of a data row, counted from 0, or with row -1 the column's header.
+        /// </summary>
+        private string PrintText(int row, int col)
+        {
+            return row < 0 ? PrintGrid.Columns[col].HeaderText : Convert.ToString(PrintGrid[row + PrintGrid.Rows.Fixed, PrintGrid.Columns[col].Name]);
         }
 
         protected override void OnKeyDown(KeyEventArgs e)
