@@ -90,6 +90,7 @@ namespace ZENLEREX.Client.Gy.Tests
             Application.DoEvents();
             Assert.Equal(5, Grid.Row);
             Assert.Equal(Grid.Cols["UStartDate"].Index, Grid.Col);
+            Assert.Single(Driver.Run(() => Grid.Row = 8));
             Driver.Type(Grid, 5, "UStartDate", "2026-05-02");
             Assert.Empty(Driver.Run(() => Grid.Row = 8));
             Assert.Equal("2026-05-02", Driver.Saved().Single(r => r["KjrlbID"].ToString() == "5")["UStartDate"]);
