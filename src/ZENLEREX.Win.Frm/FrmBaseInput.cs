@@ -123,17 +123,18 @@ namespace ZENLEREX.Win.Frm
         private void PrintDocument_PrintPage(object sender, PrintPageEventArgs e)
         {
             float fLineHeight = Font.GetHeight(e.Graphics) + 4;
+            int iDataRows = PrintGrid.AvailabilityDataRows;
             float[] fLefts = new float[PrintGrid.Columns.Count + 1];
             fLefts[0] = e.MarginBounds.Left;
             for (int col = 0; col < PrintGrid.Columns.Count; col++)
-                fLefts[col + 1] = fLefts[col] + 10 + Enumerable.Range(-1, PrintGrid.AvailabilityDataRows + 1).Max(r => e.Graphics.MeasureString(PrintText(r, col), Font).Width);
+                fLefts[col + 1] = fLefts[col] + 10 + Enumerable.Range(-1, iDataRows + 1).Max(r => e.Graphics.MeasureString(PrintText(r, col), Font).Width);
             float y = e.MarginBounds.Top;
             int row = PrintRow - 1;
-            for (; row < PrintGrid.AvailabilityDataRows && (row < PrintRow || y + fLineHeight <= e.MarginBounds.Bottom); row++, y += fLineHeight)
+            for (; row < iDataRows && (row < PrintRow || y + fLineHeight <= e.MarginBounds.Bottom); row++, y += fLineHeight)
                 for (int col = 0; col < PrintGrid.Columns.Count; col++)
                     e.Graphics.DrawString(PrintText(row < PrintRow ? -1 : row, col), Font, Brushes.Black, fLefts[col], y);
             PrintRow = row;
-            e.HasMorePages = PrintRow < PrintGrid.AvailabilityDataRows;
+            e.HasMorePages = PrintRow < iDataRows;
         }
 
         /// <summary>
