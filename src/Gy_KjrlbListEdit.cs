@@ -452,20 +452,19 @@ namespace ZENLEREX.Client.Gy
             if (StaticVariable.sZENLEREXWebService.Execute(insert, ref query))
             {
                 this.gridInputAddRow.GridDataSource = query.Tables["BaseSetDataTable"];
-                int int32 = this.gridInputAddRow.AvailabilityDataRows;
-                int row_i = gridInputAddRow.Rows.Fixed;
+                int iLastRow = this.gridInputAddRow.AvailabilityDataRows;
                 // The upper bound is inclusive, so AvailabilityDataRows is treated as the index of
                 // the last data row, not as a count.
-                for (row_i = gridInputAddRow.Rows.Fixed; row_i <= int32; row_i++)
+                for (int iRow = gridInputAddRow.Rows.Fixed; iRow <= iLastRow; iRow++)
                 {
                     // A true UFlag marks a closed period and locks the row. The flag must come
                     // back as text that Boolean.Parse accepts, such as "True" or "False". The
                     // double-click warning and the delete refusal both read this AllowEditing
                     // value.
-                    if (Boolean.Parse(gridInputAddRow[row_i, "UFlag"].ToString()))
-                        this.gridInputAddRow.Rows[row_i].AllowEditing = false;
+                    if (Boolean.Parse(gridInputAddRow[iRow, "UFlag"].ToString()))
+                        this.gridInputAddRow.Rows[iRow].AllowEditing = false;
                     else
-                        this.gridInputAddRow.Rows[row_i].AllowEditing = true;   
+                        this.gridInputAddRow.Rows[iRow].AllowEditing = true;   
                 }
             }
              else  MessageWindow.Show(query.Tables["Exception"].Rows[0]["Message"].ToString().Trim(), StaticVariable.MessageBoxTitle, MessageBoxButtons.OK, MessageBoxIcon.Error);
