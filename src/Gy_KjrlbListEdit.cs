@@ -434,7 +434,7 @@ namespace ZENLEREX.Client.Gy
         public void QueryOperation()
         {
             // The server reads the filter as Name/Value rows in a table called QueryCondition.
-            DataSet insert = new AccessDataSet().CreatInDataSet(ServerQueryOperationObjectCode);
+            DataSet myInDataSet = new AccessDataSet().CreatInDataSet(ServerQueryOperationObjectCode);
             DataTable table = new DataTable("QueryCondition");
             table.Columns.Add("Name");
             table.Columns.Add("Value");
@@ -446,12 +446,12 @@ namespace ZENLEREX.Client.Gy
             row["Name"] = "KjrlType";
             row["Value"] = _KjrlType.Value;
             table.Rows.Add(row);
-            insert.Tables.Add(table);
-            DataSet query = new DataSet();
+            myInDataSet.Tables.Add(table);
+            DataSet myOutDataSet = new DataSet();
 
-            if (StaticVariable.sZENLEREXWebService.Execute(insert, ref query))
+            if (StaticVariable.sZENLEREXWebService.Execute(myInDataSet, ref myOutDataSet))
             {
-                this.gridInputAddRow.GridDataSource = query.Tables["BaseSetDataTable"];
+                this.gridInputAddRow.GridDataSource = myOutDataSet.Tables["BaseSetDataTable"];
                 int iLastRow = this.gridInputAddRow.AvailabilityDataRows;
                 // The upper bound is inclusive, so AvailabilityDataRows is treated as the index of
                 // the last data row, not as a count.
@@ -467,7 +467,7 @@ namespace ZENLEREX.Client.Gy
                         this.gridInputAddRow.Rows[iRow].AllowEditing = true;   
                 }
             }
-             else  MessageWindow.Show(query.Tables["Exception"].Rows[0]["Message"].ToString().Trim(), StaticVariable.MessageBoxTitle, MessageBoxButtons.OK, MessageBoxIcon.Error);
+             else  MessageWindow.Show(myOutDataSet.Tables["Exception"].Rows[0]["Message"].ToString().Trim(), StaticVariable.MessageBoxTitle, MessageBoxButtons.OK, MessageBoxIcon.Error);
 
         }
         private void toolBarBase_ButtonClick( object sender, ToolBarButtonClickEventArgs e )
@@ -544,8 +544,8 @@ namespace ZENLEREX.Client.Gy
             // is sent as an update.
             if (gridInputAddRow[CurrentRow, OperationColumnID] == null) //添加
             {
-                DataSet insert = new AccessDataSet().CreatInDataSet(ServerInsertOperationObjectCode);
-                insert.Tables.Add(gridInputAddRow.GetGridRowData(CurrentRow));
+                DataSet myInDataSet = new AccessDataSet().CreatInDataSet(ServerInsertOperationObjectCode);
+                myInDataSet.Tables.Add(gridInputAddRow.GetGridRowData(CurrentRow));
                 // Both insert and update carry the current company and calendar type, so the saved
                 // period belongs to the current selection.
                 DataTable table = new DataTable("MainDataTable");
@@ -555,26 +555,26 @@ namespace ZENLEREX.Client.Gy
                 row["CompanyID"] = _CompanyID.Value;
                 row["KjrlType"] = _KjrlType.Value;
                 table.Rows.Add(row); 
-                insert.Tables.Add(table);
-                DataSet query = new DataSet();
+                myInDataSet.Tables.Add(table);
+                DataSet myOutDataSet = new DataSet();
 
-                if (StaticVariable.sZENLEREXWebService.Execute(insert, ref query))
+                if (StaticVariable.sZENLEREXWebService.Execute(myInDataSet, ref myOutDataSet))
                 {
                     // The new ID is written back into the row, so the next edit of this row goes
                     // out as an update instead of a second insert.
-                    gridInputAddRow[CurrentRow, OperationColumnID] = query.Tables["CurrentID"].Rows[0]["Value"].ToString();
+                    gridInputAddRow[CurrentRow, OperationColumnID] = myOutDataSet.Tables["CurrentID"].Rows[0]["Value"].ToString();
                    return true;
                 }
                  else 
                 {
-                    MessageWindow.Show(query.Tables["Exception"].Rows[0]["Message"].ToString().Trim(), StaticVariable.MessageBoxTitle, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                    MessageWindow.Show(myOutDataSet.Tables["Exception"].Rows[0]["Message"].ToString().Trim(), StaticVariable.MessageBoxTitle, MessageBoxButtons.OK, MessageBoxIcon.Error);
                     return false;
                 }
             }
             else//修改
             {
-                DataSet insert = new AccessDataSet().CreatInDataSet(ServerUpdateOperationObjectCode);
-                insert.Tables.Add(gridInputAddRow.GetGridRowData(CurrentRow));
+                DataSet myInDataSet = new AccessDataSet().CreatInDataSet(ServerUpdateOperationObjectCode);
+                myInDataSet.Tables.Add(gridInputAddRow.GetGridRowData(CurrentRow));
                 DataTable table = new DataTable("MainDataTable");
                 table.Columns.Add("CompanyID");
                 table.Columns.Add("KjrlType");
@@ -583,17 +583,17 @@ namespace ZENLEREX.Client.Gy
                 row["CompanyID"] = _CompanyID.Value;
                 row["KjrlType"] = _KjrlType.Value;
                 table.Rows.Add(row);          
-                insert.Tables.Add(table);
-                DataSet query = new DataSet();
+                myInDataSet.Tables.Add(table);
+                DataSet myOutDataSet = new DataSet();
 
-                if (StaticVariable.sZENLEREXWebService.Execute(insert, ref query))
+                if (StaticVariable.sZENLEREXWebService.Execute(myInDataSet, ref myOutDataSet))
                 {
                      return true;
                 }
                  else
                 {
-                    MessageWindow.Show(query.Tables["Exception"].Rows[0]["Message"].ToString().Trim(), StaticVariable.MessageBoxTitle, MessageBoxButtons.OK, MessageBoxIcon.Error);
-                    ErrorCode = query.Tables["Exception"].Rows[0]["Code"].ToString().Trim();
+                    MessageWindow.Show(myOutDataSet.Tables["Exception"].Rows[0]["Message"].ToString().Trim(), StaticVariable.MessageBoxTitle, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                    ErrorCode = myOutDataSet.Tables["Exception"].Rows[0]["Code"].ToString().Trim();
                     return false;
                 }
             }
@@ -609,7 +609,7 @@ namespace ZENLEREX.Client.Gy
             else if (!gridInputAddRow.Rows[gridInputAddRow.Row].AllowEditing)MessageWindow.Show("此会计期间已结帐不允许删除！", StaticVariable.MessageBoxTitle, MessageBoxButtons.OK, MessageBoxIcon.Error);
             else
             {
-                DataSet insert = new AccessDataSet().CreatInDataSet(ServerDelOperationObjectCode);
+                DataSet myInDataSet = new AccessDataSet().CreatInDataSet(ServerDelOperationObjectCode);
                 DataTable table = new DataTable("QueryCondition");
                 table.Columns.Add("Name");
                 table.Columns.Add("Value");
@@ -619,14 +619,14 @@ namespace ZENLEREX.Client.Gy
                 // OperationColumnID, so both must keep the same column name.
                 row["Value"] = gridInputAddRow[gridInputAddRow.Row, OperationColumnID];
                 table.Rows.Add(row);
-                insert.Tables.Add(table);
-                DataSet query = new DataSet();
+                myInDataSet.Tables.Add(table);
+                DataSet myOutDataSet = new DataSet();
 
-                if (StaticVariable.sZENLEREXWebService.Execute(insert, ref query))
+                if (StaticVariable.sZENLEREXWebService.Execute(myInDataSet, ref myOutDataSet))
                 {
                     if (!gridInputAddRow.ShowDelete) gridInputAddRow.DelRow(gridInputAddRow.Row);
                 }
-                else MessageWindow.Show(query.Tables["Exception"].Rows[0]["Message"].ToString().Trim(), StaticVariable.MessageBoxTitle, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                else MessageWindow.Show(myOutDataSet.Tables["Exception"].Rows[0]["Message"].ToString().Trim(), StaticVariable.MessageBoxTitle, MessageBoxButtons.OK, MessageBoxIcon.Error);
             }
         }
 
