@@ -100,8 +100,7 @@ namespace ZENLEREX.Client.Gy
         /// </summary>
         private bool JuageKjrlbRepeat(DataTable dtInDataTable)
         {
-            AccessDataSet myDataSet = new AccessDataSet();
-            DataSet myInDataSet = myDataSet.CreatInDataSet("Gy_KjrlbAutoCreate_JuageRepeat");
+            DataSet myInDataSet = new AccessDataSet().CreatInDataSet("Gy_KjrlbAutoCreate_JuageRepeat");
            
             // A copy is added because a DataTable can belong to only one DataSet; adding the
             // caller's table itself would throw if it is already in one.
