@@ -45,7 +45,7 @@ namespace ZENLEREX.Client.Gy.Tests
         }
 
         [Fact]
-        public void J1_StartListsTheFirstSelectionWithClosedPeriodsLocked()
+        public void StartListsTheFirstSelectionWithClosedPeriodsLocked()
         {
             Assert.Equal("01", ((InputComboBox)CommonFunction.FindControl(Form, "CompanyID")).Value);
             Assert.Equal("01", ((InputComboBox)CommonFunction.FindControl(Form, "KjrlType")).Value);
@@ -58,7 +58,7 @@ namespace ZENLEREX.Client.Gy.Tests
         }
 
         [Fact]
-        public void J2_ChoosingAnotherCompanyReloadsTheGrid()
+        public void ChoosingAnotherCompanyReloadsTheGrid()
         {
             Choose("CompanyID", "02");
             Assert.Equal(0, Grid.AvailabilityDataRows);
@@ -67,7 +67,7 @@ namespace ZENLEREX.Client.Gy.Tests
         }
 
         [Fact]
-        public void J3_ARowTypedIntoTheBlankRowIsInsertedThenUpdated()
+        public void ARowTypedIntoTheBlankRowIsInsertedThenUpdated()
         {
             Driver.Type(Grid, 13, "Year", "2027");
             Driver.Type(Grid, 13, "Period", "1");
@@ -83,7 +83,7 @@ namespace ZENLEREX.Client.Gy.Tests
         }
 
         [Fact]
-        public void J4_AnEditedRowIsUpdatedAndARefusalKeepsTheCursorOnUStartDate()
+        public void AnEditedRowIsUpdatedAndARefusalKeepsTheCursorOnUStartDate()
         {
             Driver.Type(Grid, 5, "UStartDate", "2026-04-15");
             Assert.Single(Driver.Run(() => Grid.Row = 8));
@@ -97,7 +97,7 @@ namespace ZENLEREX.Client.Gy.Tests
         }
 
         [Fact]
-        public void J4_PeriodOver12AndADoubleClickOnAClosedPeriodWarn()
+        public void PeriodOver12AndADoubleClickOnAClosedPeriodWarn()
         {
             Assert.Single(Driver.Run(() => Driver.Type(Grid, 6, "Period", "13")));
             Assert.Equal("13", Grid[6, "Period"]);
@@ -109,7 +109,7 @@ namespace ZENLEREX.Client.Gy.Tests
         }
 
         [Fact]
-        public void J5_DeleteRemovesOpenPeriodsRefusesClosedOnesAndDropsUnsavedRows()
+        public void DeleteRemovesOpenPeriodsRefusesClosedOnesAndDropsUnsavedRows()
         {
             Grid.Row = 4;
             Driver.Click(Form, "DelButton");
@@ -141,7 +141,7 @@ namespace ZENLEREX.Client.Gy.Tests
         }
 
         [Fact]
-        public void J6_GenerateAYearAsksBeforeOverwritingAndRefusesABadYear()
+        public void GenerateAYearAsksBeforeOverwritingAndRefusesABadYear()
         {
             Assert.Single(Driver.Run(() => Driver.Click(Form, "CreateButton"), Generate(""), DialogResult.OK, Generate("2027")));
             Assert.Equal(24, Grid.AvailabilityDataRows);
@@ -176,7 +176,7 @@ namespace ZENLEREX.Client.Gy.Tests
         }
 
         [Fact]
-        public void J7_ThePreviewPrintsTheHeaderAndEveryRowOnEachPage()
+        public void ThePreviewPrintsTheHeaderAndEveryRowOnEachPage()
         {
             Driver.Run(() => Driver.Click(Form, "CreateButton"), Generate("2027"));
             Driver.Run(() => Driver.Click(Form, "CreateButton"), Generate("2028"));
@@ -193,7 +193,7 @@ namespace ZENLEREX.Client.Gy.Tests
         }
 
         [Fact]
-        public void J8_F1OpensTheFormsHelpPage()
+        public void F1OpensTheFormsHelpPage()
         {
             string sOpened = Path.GetTempFileName();
             string sViewer = Path.GetTempFileName();
@@ -209,7 +209,7 @@ namespace ZENLEREX.Client.Gy.Tests
         }
 
         [Fact]
-        public void J9_ExitClosesTheForm()
+        public void ExitClosesTheForm()
         {
             Driver.Click(Form, "ExitButton");
             Assert.True(Form.IsDisposed);
