@@ -15,7 +15,7 @@ namespace ZENLEREX.Client.Gy
 		private System.ComponentModel.Container components = null;
         private string _CompanyID=string.Empty;
         private string _KjrlType=string.Empty;
-        private string _DialogResult=string.Empty;
+        private string _MyDialogResult=string.Empty;
 
 		public Gy_KjrlbAutoCreate()
 		{
@@ -86,8 +86,8 @@ namespace ZENLEREX.Client.Gy
         }
         public string MyDialogResult
         {
-            set { _DialogResult = value; }
-            get { return _DialogResult; }
+            set { _MyDialogResult = value; }
+            get { return _MyDialogResult; }
         }
     
         private void Gy_KjrlbAutoCreate_Load(object sender, EventArgs e)
