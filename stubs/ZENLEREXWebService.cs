@@ -223,12 +223,14 @@ namespace ZENLEREX.Win.Common
             foreach (DataRow row in myPeriods)
                 Kjrlb.Rows.Remove(row);
             int iYear = int.Parse(Condition(myInDataSet, "Year"));
+            string sCompanyID = Condition(myInDataSet, "CompanyID");
+            string sKjrlType = Condition(myInDataSet, "KjrlType");
             for (int iPeriod = 1; iPeriod <= 12; iPeriod++)
             {
                 DataRow myPeriod = Kjrlb.NewRow();
                 myPeriod["KjrlbID"] = NewKjrlbID();
-                myPeriod["CompanyID"] = Condition(myInDataSet, "CompanyID");
-                myPeriod["KjrlType"] = Condition(myInDataSet, "KjrlType");
+                myPeriod["CompanyID"] = sCompanyID;
+                myPeriod["KjrlType"] = sKjrlType;
                 DateTime dStart = new DateTime(iYear, iPeriod, 1);
                 SetPeriod(myPeriod, iYear, iPeriod, dStart, dStart.AddMonths(1).AddDays(-1), false);
                 Kjrlb.Rows.Add(myPeriod);
